@@ -61,6 +61,7 @@ public class LevelCreation : MonoBehaviour
                     Vector3 TempVector = new Vector3(
                         i * noiseScale, j * noiseScale, d * noiseScale
                         );
+                    pv.Add(UUtility.Simplex3D(TempVector, 1f));
                     points.Add(Instantiate(point, new Vector3(i, j, d),
                       Quaternion.identity)); 
                 }

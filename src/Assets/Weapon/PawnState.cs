@@ -1,0 +1,6 @@
+public enum PawnState
+{
+    Idle,
+    Walking,
+    Sprint
+}
