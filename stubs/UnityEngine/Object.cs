@@ -55,7 +55,7 @@ namespace UnityEngine
 
     public class GameObject : Object
     {
-        // The objects in the scene; a prefab is kept out of it: no messages, no frames.
+        // Every object made; one marked prefab is an asset: no messages, no frames.
         public static readonly List<GameObject> Scene = new List<GameObject>();
 
         public readonly Transform transform = new Transform();
@@ -184,8 +184,8 @@ namespace UnityEngine
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
         public readonly List<Transform> children = new List<Transform>();
+        Transform parent;
 
-        public Transform parent { get; private set; }
         public Vector3 right => localRotation * new Vector3(1, 0, 0);
         public Vector3 forward => localRotation * new Vector3(0, 0, 1);
 
