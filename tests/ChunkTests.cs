@@ -126,9 +126,11 @@ public class ChunkTests : SceneTest
 
         Scenes.Frames(1);
         Assert.Same(mesh, chunk.meshFilter.mesh);
+        Vector3[] vertices = mesh.vertices;
         chunk.transform.position = new Vector3(30, 0, 0);
         Scenes.Frames(1);
         Assert.NotSame(mesh, chunk.meshFilter.mesh);
+        Assert.NotEqual(vertices, chunk.meshFilter.mesh.vertices);
     }
 
     [Fact]

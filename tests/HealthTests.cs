@@ -52,5 +52,10 @@ public class HealthTests : SceneTest
         cave.ShowPoints = false;
         Scenes.DrawGizmos();
         Assert.DoesNotContain(Gizmos.drawn, draw => draw.color.Equals(Color.blue));
+
+        guided.transform.position = new Vector3(0, 50, 0);
+        Scenes.Frames(1);
+        Scenes.DrawGizmos();
+        Assert.Equal(6, Gizmos.drawn.Count(draw => draw.color.Equals(Color.yellow)));
     }
 }

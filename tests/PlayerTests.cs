@@ -89,6 +89,11 @@ public class PlayerTests : SceneTest
         Assert.Equal(0, Vector3.Distance(player.transform.forward, new Vector3(0.7071f, 0, 0.7071f)), 3);
         Assert.Equal(0.4226f, camera.forward.y, 3);
 
+        Time.deltaTime = 0.01f;
+        Input("CameraMovement", InputActionPhase.Performed, new Vector2(90, 0), 0);
+        Time.deltaTime = 0.02f;
+        Assert.Equal(1, player.transform.forward.x, 4);
+
         Input("CameraMovement", InputActionPhase.Performed, new Vector2(0, 1000), 0);
         Assert.Equal(1, camera.forward.y, 4);
         Input("CameraMovement", InputActionPhase.Performed, new Vector2(0, -1000), 0);

@@ -32,7 +32,7 @@ public class Look : MonoBehaviour
 
     private  void TransformCameraView (Vector2 mouseInput)
     {
-        mouseInput *= (mouseSen * 5) * Time.deltaTime;// to fix the frane rate developemnt
+        mouseInput *= mouseSen * 0.1f;// the mouse delta is already per frame
         xRotation -= mouseInput.y;
         xRotation = Mathf.Clamp(xRotation, -90f, 90f);
 

@@ -136,6 +136,8 @@ public class ChunkInternal : MonoBehaviour
                 onChange = false;
 
                 OuterBlock.Clear();
+                if (oldPos != transform.position)
+                    posNoise.Clear();
                 oldPos = transform.position;
                 March();
             }
@@ -150,7 +152,8 @@ public class ChunkInternal : MonoBehaviour
         if (Independent & Closure)
         {
             foreach (var face in faces)
-                outerFaces.Add(face);
+                if (!outerFaces.Contains(face))
+                    outerFaces.Add(face);
         }
 
         SetMarchingData();
