@@ -16,7 +16,7 @@ public class LevelCreation : MonoBehaviour
     public GameObject point ;
     public Vector3 test ;
     public float test2;
-    private Dictionary<GameObject,float> pointss = new Dictionary<GameObject, float>();
+    private Dictionary<GameObject,float> pointValues = new Dictionary<GameObject, float>();
     [Range(0,1)]
     public float thead = .5f;
     
@@ -51,12 +51,12 @@ public class LevelCreation : MonoBehaviour
     {
         int WidthPoint = 5;
         int HeightPoint = 5;
-        int HightPoint = 5;
+        int DepthPoint = 5;
         for (int i = -WidthPoint ; i<WidthPoint ; i++)
         {
             for(int j = -HeightPoint; j< HeightPoint; j++)
             {
-                for(int d = -HightPoint; d<HightPoint ;d++)
+                for(int d = -DepthPoint; d<DepthPoint ;d++)
                 {
                     Vector3 TempVector = new Vector3(
                         i * noiseScale, j * noiseScale, d * noiseScale
@@ -81,11 +81,11 @@ public class LevelCreation : MonoBehaviour
 
         for (int c = 0; c < points.Count; c++)
         {
-          float temptemp = UUtility.UnClamp(pv[c], Low, High, 0, 1);
-            pointss.Add(points[c], temptemp);
-            if (temptemp > thead)
+          float value = UUtility.UnClamp(pv[c], Low, High, 0, 1);
+            pointValues.Add(points[c], value);
+            if (value > thead)
             {
-                Color tempColor = new Color(temptemp, temptemp, temptemp, 1);
+                Color tempColor = new Color(value, value, value, 1);
                 points[c].GetComponent<PointColor>().SetColor(tempColor); 
             }
             else

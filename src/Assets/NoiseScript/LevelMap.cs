@@ -40,23 +40,23 @@ public class LevelMap : MonoBehaviour
 
     private Texture2D GenerateTexture()
     {
-        Texture2D See =  CreateTexture(width1, height1, scale1, xOffset1, yOffset1);
+        Texture2D texture1 =  CreateTexture(width1, height1, scale1, xOffset1, yOffset1);
 
-        Texture2D See1 = CreateTexture(width2, height2, scale2, xOffset2, yOffset2);
+        Texture2D texture2 = CreateTexture(width2, height2, scale2, xOffset2, yOffset2);
 
 
-        Color[] See2 = See.GetPixels();
-        Color[] See3 = See1.GetPixels();
+        Color[] pixels1 = texture1.GetPixels();
+        Color[] pixels2 = texture2.GetPixels();
 
-        for (int i = 0; i < See2.Length; i++)
+        for (int i = 0; i < pixels1.Length; i++)
         {
-            See2[i] += See3[i];
-            See2[i] = See2[i] / 2;
+            pixels1[i] += pixels2[i];
+            pixels1[i] = pixels1[i] / 2;
         }
         
-        See.SetPixels(See2);
-        See.Apply();
-        return See;
+        texture1.SetPixels(pixels1);
+        texture1.Apply();
+        return texture1;
     }
 
     private Texture2D CreateTexture(int width, int height  , float scale, float xoffset, float yoffset)
