@@ -20,7 +20,7 @@ public class Look : MonoBehaviour
     private void Awake()
     {
         inputMap = new InputSystemMap();
-        inputMap.Axis.CameraMovement.performed += FData => TransformCameraView(FData.ReadValue<Vector2>());
+        inputMap.Axis.CameraMovement.performed += context => TransformCameraView(context.ReadValue<Vector2>());
     }
 
 

@@ -7,18 +7,18 @@ public class PlayerController : MonoBehaviour
 {
 
     private InputSystemMap inputMap;
-    private CharacterController Ccontroller;
+    private CharacterController characterController;
     private Vector2 rawInputValue = new Vector2(0f, 0f);
 
     private Vector2 rawSpeed = new Vector2(0f, 0f);
 
 
     private float gravity = -9.3f;
-    private float Cgravity = -1f;
+    private float verticalVelocity = -1f;
 
     // player moment variables 
     
-    private float jumpSpeed = 1.8f;
+    private float jumpHeight = 1.8f;
     private float sprintSpeed = 8f;
     private float walkSpeed = 5f;
 
@@ -42,28 +42,28 @@ public class PlayerController : MonoBehaviour
     private void Awake()
     {
          inputMap = new InputSystemMap();
-         inputMap.Axis.Movement.performed += MData => rawInputValue = MData.ReadValue<Vector2>();  
-         inputMap.Action.Sprint.started += FAction => sprinting = true ;
-         inputMap.Action.Sprint.canceled += FAction => sprinting = false;
-         inputMap.Action.Jump.performed += FAction => Jump();
-         inputMap.Action.reset.performed += FAction => resetPos();
+         inputMap.Axis.Movement.performed += context => rawInputValue = context.ReadValue<Vector2>();  
+         inputMap.Action.Sprint.started += context => sprinting = true ;
+         inputMap.Action.Sprint.canceled += context => sprinting = false;
+         inputMap.Action.Jump.performed += context => Jump();
+         inputMap.Action.reset.performed += context => resetPos();
 
 
     }
     private void Start()
     {
-        Ccontroller = GetComponent<CharacterController>();
+        characterController = GetComponent<CharacterController>();
     }
     
     private void resetPos()
     {
-        Ccontroller.enabled = false;
+        characterController.enabled = false;
         transform.position = new Vector3(-4.28f, 8.16f, -9.99f);
-        Ccontroller.enabled = true;
+        characterController.enabled = true;
     }
     private bool IsGrounded()
     {
-        return Ccontroller.isGrounded;
+        return characterController.isGrounded;
     }
 
     private bool HasInput()
@@ -107,7 +107,7 @@ public class PlayerController : MonoBehaviour
 
         if (IsGrounded())
         {
-            Cgravity = Mathf.Sqrt(jumpSpeed * -2f * gravity);
+            verticalVelocity = Mathf.Sqrt(jumpHeight * -2f * gravity);
         }
         
         
@@ -132,20 +132,20 @@ public class PlayerController : MonoBehaviour
 
         if (!IsGrounded())
         {
-            Cgravity += gravity * Time.deltaTime;
+            verticalVelocity += gravity * Time.deltaTime;
            
 
         }
         else
         {
             
-            UUtility.lerpToValue(-1f, 2.3f, ref Cgravity);
+            UUtility.lerpToValue(-1f, 2.3f, ref verticalVelocity);
         }
 
          pawnVelocity =  new Vector3(
-              pawnDirVelocity.x,pawnDirVelocity.y + Cgravity, pawnDirVelocity.z);
+              pawnDirVelocity.x,pawnDirVelocity.y + verticalVelocity, pawnDirVelocity.z);
 
-        Ccontroller.Move(pawnVelocity * Time.deltaTime);
+        characterController.Move(pawnVelocity * Time.deltaTime);
    
     }
 
