@@ -194,7 +194,7 @@ public class ChunkInternal : MonoBehaviour
         int[] triSamples = GetArrayAt(TriangleTable, cornerSample);
 
         int triArrayLoc = 0;
-        for(int i=0; i<16; i++)
+        for(int i=0; i<triSamples.Length; i++)
         {
             int triSample = triSamples[triArrayLoc];
             if (triSample == -1)
@@ -225,7 +225,7 @@ public class ChunkInternal : MonoBehaviour
 
         bool outerState = OuterBlock.Contains(blockP);
 
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < CornerTable.Length; i++)
         {
             Vector3 cornerPos = MultiplyVecter(CornerTable[i], BlockSize/2);
             Vector3 worldCoord = blockP + cornerPos;
@@ -410,14 +410,14 @@ public class ChunkInternal : MonoBehaviour
     float SSimplex3D(Vector3 pos, float scale)
     {
         float v = 0;
-        float a = 1;
-        float f = 1;
+        float frequency = 1;
+        float amplitude = 1;
         for (int i = 0; i < numOctaves; i++)
         {
-            float sample = Simplex3D(MultiplyVecter(pos, positionScale), scale / a);
-            v += sample * f;
-            f *= persistence;
-            a *= lacunarity;
+            float sample = Simplex3D(MultiplyVecter(pos, positionScale), scale / frequency);
+            v += sample * amplitude;
+            amplitude *= persistence;
+            frequency *= lacunarity;
         }
 
         if (v > float.MaxValue)

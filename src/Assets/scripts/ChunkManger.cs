@@ -140,7 +140,7 @@ public class ChunkManger : MonoBehaviour
     {
         for (int i = 0; i < range; i++)
         {
-            for (int j = 0; j <= 2; j++)
+            for (int j = 0; j < MCModel.Axis.Length; j++)
             {
                 Vector3 chunkToCheck = MCModel.Axis[j] * i;
 
@@ -167,7 +167,7 @@ public class ChunkManger : MonoBehaviour
                     Vector3 chunkToCheck = new Vector3(x, y, z);
                     if (x != 0 & y != 0 & z != 0)
                     {
-                        for (int i = 0; i < 4; i++)
+                        for (int i = 0; i < MCModel.Volume.Length; i++)
                         {
                             chunkBlocks.Add(MultiplyVecter(MCModel.Volume[i], chunkToCheck));
                             chunkBlocks.Add(MultiplyVecter(MCModel.Volume[i], -chunkToCheck));
@@ -210,7 +210,7 @@ public class ChunkManger : MonoBehaviour
 public class ChunkUnit
 {
     private GameObject chunk;
-    private MeshRenderer chunkMesh;
+    private MeshRenderer chunkRenderer;
     private ChunkInternal chunkInternal;
 
     private ChunkSettings chunkSettings;
@@ -218,7 +218,7 @@ public class ChunkUnit
     public ChunkUnit(GameObject newChunk, ChunkSettings settings)
     {
         chunk = newChunk;
-        chunkMesh = chunk.GetComponent<MeshRenderer>();
+        chunkRenderer = chunk.GetComponent<MeshRenderer>();
         chunkInternal = chunk.GetComponent<ChunkInternal>();
         UpdateSettings(settings);
     }
@@ -230,12 +230,12 @@ public class ChunkUnit
 
     public void SetVisible(bool visible)
     {
-        chunkMesh.enabled = visible;
+        chunkRenderer.enabled = visible;
     }
 
     public bool IsVisible()
     {
-        return chunkMesh.enabled;
+        return chunkRenderer.enabled;
     }
 
     public GameObject GetChunk()
