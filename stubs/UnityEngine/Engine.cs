@@ -95,11 +95,6 @@ namespace UnityEngine
         }
     }
 
-    public class Camera : Component
-    {
-        public static Camera current => null;
-    }
-
     public enum CursorLockMode
     {
         None,

@@ -46,8 +46,6 @@ public class ChunkManger : MonoBehaviour
 
     void UpdateChunks()
     {
-        Camera camera = Camera.current;
-
         Vector3 centroidPoint = playerDummy.transform.position;
         List<Vector3> allchunkPositions = GetChunkRelativePositions();
 
